@@ -99,10 +99,10 @@ namespace SoftActivate.Licensing
         public event LicensingExceptionEventHandler OnLicensingException;
 
         public TIME_VALIDATION_METHOD TimeValidationMethod { get; set; }
-        public string ActivationKey { get; private set; }
-        public string HardwareId { get; private set; }
+        public string ActivationKey { get; }
+        public string HardwareId { get; }
         public LICENSE_STATUS LicenseStatus { get; private set; }
-        public DateTime LicenseExpirationDate { get; private set; }
+        public DateTime LicenseExpirationDate { get; }
 
         public bool IsLicenseValid()
         {
