@@ -7,9 +7,6 @@ namespace System.Runtime.InteropServices
     {
         public DllExportAttribute(string exportName)
         {
-            ExportName = exportName;
         }
-
-        public string ExportName { get; }
     }
 }
