@@ -83,7 +83,7 @@ namespace LicenseCheck
 
         static void OnLicensingException(Exception ex)
         {
-            string activatedKey = ""; ;
+            string activatedKey = "";
             string hardwareId = "";
             //on exception
             activateResult = Activation.GetActivateResult(out activatedKey, out hardwareId);
@@ -100,7 +100,6 @@ namespace LicenseCheck
             string hardwareId = "";
             activateResult = Activation.GetActivateResult(out activatedKey, out hardwareId);
 
-            IntPtr ptr = Marshal.StringToHGlobalAnsi(activatedKey);
             CheckResult = true;
 
             ActivatedKey = activatedKey;
