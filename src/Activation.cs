@@ -1,6 +1,5 @@
 using System;
 using SoftActivate.Licensing;
-using System.ComponentModel;
 
 namespace LicenseCheck
 {
